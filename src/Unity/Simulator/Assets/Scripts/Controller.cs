@@ -1661,6 +1661,10 @@ public class Controller : UnityEngine.MonoBehaviour
 
 	private void AddNotification(float time, string message)
 	{
+		UnityEngine.LocalNotification notification = new UnityEngine.LocalNotification();
+		notification.fireDate = System.DateTime.Now.AddSeconds(time);
+		notification.alertBody = message;
+		UnityEngine.NotificationServices.ScheduleLocalNotification(notification);
 	}
 
 	public void CreateWindow(Window.WindowType type, int num)
