@@ -153,6 +153,7 @@ public static class PlayGameServices
 		int steps;
 		achievementSteps.TryGetValue(achievementId, out steps);
 		achievementSteps[achievementId] = steps + numSteps;
+		UnityEngine.Debug.Log("PlayGameServices: achievement " + achievementId + " up " + numSteps + " steps");
 		if (GPGManager.incrementAchievementSucceededEvent != null)
 		{
 			GPGManager.incrementAchievementSucceededEvent(achievementId, false);

@@ -107,6 +107,7 @@ public class ControllerTests : GameTest
 		controller.SetTotalKills(5);
 		controller.SetTotalKills(7);
 		Assert.Equal(12, controller.GetTotalKills());
+		Assert.Contains("PLAY_GAMES_ACHIEVEMENT_KILLS_1 up 7 steps", Log);
 		controller.SetTotalRainmaker(4);
 		Assert.Equal(5, controller.GetTotalRainmaker());
 		controller.SetTotalSnowman(1);
@@ -130,6 +131,10 @@ public class ControllerTests : GameTest
 		controller.SetTotalKills(100);
 		Assert.Contains("GAMECENTER_ACHIEVEMENT_SCORE_100000", Log);
 		Assert.Contains("GAMECENTER_ACHIEVEMENT_SMASH_100", Log);
+		controller.SetTotalScore(101500);
+		controller.SetTotalKills(550);
+		Assert.Contains("GAMECENTER_ACHIEVEMENT_SCORE_200000", Log);
+		Assert.Contains("GAMECENTER_ACHIEVEMENT_SMASH_500", Log);
 	}
 
 	[Fact]

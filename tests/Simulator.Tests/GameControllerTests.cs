@@ -65,6 +65,8 @@ public class GameControllerTests : GameTest
 		Assert.Equal("1050", Text("ScoreLabel"));
 		Run(1.1f);
 		Assert.Null(Find("BonusLabel"));
+		Game.UpdateScore(1200, "Tank");
+		Assert.Contains("ACHIEVEMENT_SCORE_2000", Log);
 	}
 
 	[Fact]
@@ -259,6 +261,8 @@ public class GameControllerTests : GameTest
 		Game.UpdateMissionCount(3000);
 		Assert.Equal("4000/4000", Text("MissionCountLabel"));
 		Game.UpdateScore(100, "Car");
+		Game.IncreaseKillings();
+		Object.Destroy(Find("AdManager"));
 		Game.EndMissions(true);
 		string time = Text("TimeLabel");
 		Run(2);
@@ -269,6 +273,8 @@ public class GameControllerTests : GameTest
 		Assert.True(controller.IsMissionUnlocked(13));
 		Assert.Contains("MAP1_MISSIONS", Log);
 		Assert.Equal(100, controller.GetHighScore());
+		Assert.Equal(100, controller.GetTotalScore());
+		Assert.Equal(1, controller.GetTotalKills());
 	}
 
 	[Fact]

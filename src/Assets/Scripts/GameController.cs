@@ -378,7 +378,7 @@ public class GameController : MonoBehaviour
 			
 			score += val;
 			
-			if (score >= 5000 && score <= 5100)
+			if (score >= 5000 && score - val < 5000)
 			{
 				KTGameCenter.SharedCenter().SubmitAchievement(100, "YOUR_GAMECENTER_ACHIEVEMENT_SCORE_5000", true);
 				
@@ -388,7 +388,7 @@ public class GameController : MonoBehaviour
 					PlayGameServices.unlockAchievement("YOUR_PLAY_GAMES_ACHIEVEMENT_SCORE_5000", true);
 				}
 			}
-			else if (score >= 2000 && score <= 2100)
+			else if (score >= 2000 && score - val < 2000)
 			{
 				KTGameCenter.SharedCenter().SubmitAchievement(100, "YOUR_GAMECENTER_ACHIEVEMENT_SCORE_2000", true);
 				
@@ -398,7 +398,7 @@ public class GameController : MonoBehaviour
 					PlayGameServices.unlockAchievement("YOUR_PLAY_GAMES_ACHIEVEMENT_SCORE_2000", true);
 				}
 			}
-			else if (score >= 1000 && score <= 1100)
+			else if (score >= 1000 && score - val < 1000)
 			{
 				KTGameCenter.SharedCenter().SubmitAchievement(100, "YOUR_GAMECENTER_ACHIEVEMENT_SCORE_1000", true);
 				
@@ -865,9 +865,9 @@ public class GameController : MonoBehaviour
 				hasCheckedForCBVideo = true;
 				Controller.SharedController().CheckForChartboostVideo();
 			}
-			
-			CalculateAndSubmitScore();
 		}
+		
+		CalculateAndSubmitScore();
 	}
 	
 	void On_JoystickMoveStart(MovingJoystick move)

@@ -1386,11 +1386,12 @@ public class Controller : UnityEngine.MonoBehaviour
 	
 	public void SetTotalScore(int score)
 	{
+		int addedScore = score;
 		score += GetTotalScore();
 
 		SaveValue(totalScoreKey, score);
 
-		if(score >= 500000 && score <= 501000)
+		if(score >= 500000 && score - addedScore < 500000)
 		{
 			KTGameCenter.SharedCenter().SubmitAchievement(100, "GAMECENTER_ACHIEVEMENT_SCORE_500000", true);
 			if(!SharedController().isAmazon)
@@ -1398,7 +1399,7 @@ public class Controller : UnityEngine.MonoBehaviour
 				PlayGameServices.unlockAchievement("PLAY_GAMES_ACHIEVEMENT_SCORE_500000",true);
 			}
 		}
-		else if(score >= 200000 && score <= 201000)
+		else if(score >= 200000 && score - addedScore < 200000)
 		{
 			KTGameCenter.SharedCenter().SubmitAchievement(100, "GAMECENTER_ACHIEVEMENT_SCORE_200000", true);
 			if(!SharedController().isAmazon)
@@ -1406,7 +1407,7 @@ public class Controller : UnityEngine.MonoBehaviour
 				PlayGameServices.unlockAchievement("PLAY_GAMES_ACHIEVEMENT_SCORE_200000",true);
 			}
 		}
-		else if(score >= 100000 && score <= 101000)
+		else if(score >= 100000 && score - addedScore < 100000)
 		{
 			KTGameCenter.SharedCenter().SubmitAchievement(100, "GAMECENTER_ACHIEVEMENT_SCORE_100000", true);
 			if(!SharedController().isAmazon)
@@ -1423,20 +1424,21 @@ public class Controller : UnityEngine.MonoBehaviour
 	
 	public void SetTotalKills(int kills)
 	{
+		int addedKills = kills;
 		kills += GetTotalKills();
-		if(kills >= 500 && kills <= 600)
+		if(kills >= 500 && kills - addedKills < 500)
 		{
 			KTGameCenter.SharedCenter().SubmitAchievement(100, "GAMECENTER_ACHIEVEMENT_SMASH_500", true);
 		}
-		else if(kills >= 100 && kills <= 130)
+		else if(kills >= 100 && kills - addedKills < 100)
 		{
 			KTGameCenter.SharedCenter().SubmitAchievement(100, "GAMECENTER_ACHIEVEMENT_SMASH_100", true);
 		}
 		
 		SaveValue(totalKillsKey, kills);
 
-		IncrementAndroidAchievmentCount("PLAY_GAMES_ACHIEVEMENT_KILLS_1", kills);
-		IncrementAndroidAchievmentCount("PLAY_GAMES_ACHIEVEMENT_KILLS_2", kills);
+		IncrementAndroidAchievmentCount("PLAY_GAMES_ACHIEVEMENT_KILLS_1", addedKills);
+		IncrementAndroidAchievmentCount("PLAY_GAMES_ACHIEVEMENT_KILLS_2", addedKills);
 
 	}
 
