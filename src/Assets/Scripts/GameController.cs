@@ -150,7 +150,6 @@ public class GameController : MonoBehaviour
 			Controller.SharedController().listener.enabled = false;
 			
 			int energyCount = Controller.SharedController().GetEnergyCount();
-			float cc = (float) energyCount / 8;
 
 			int missionNumber = Controller.SharedController().missionNumber;
 			string massMissionType = string.Empty;
@@ -429,7 +428,7 @@ public class GameController : MonoBehaviour
 		msgLabel.gameObject.SetActive(false);
 		msgLabel.gameObject.SetActive(true);
 		
-		StartCoroutine(HideLoadingLabel());
+		StartCoroutine(HideTimeMessage());
 		
 		SoundManager.SharedController().PlayTimeIncrementSound();
 	}
@@ -447,7 +446,7 @@ public class GameController : MonoBehaviour
 		msgLabel.gameObject.SetActive(false);
 		msgLabel.gameObject.SetActive(true);
 		
-		StartCoroutine(HideLoadingLabel());
+		StartCoroutine(HideTimeMessage());
 		
 		SoundManager.SharedController().PlayTimeIncrementSound();
 	}
@@ -537,7 +536,7 @@ public class GameController : MonoBehaviour
 		}
 	}
 	
-	IEnumerator HideLoadingLabel()
+	IEnumerator HideTimeMessage()
 	{
 		yield return new WaitForSeconds(1);
 		
