@@ -52,7 +52,7 @@ public class Controller : UnityEngine.MonoBehaviour
 	private string pumpkinsKey = "sadpop";
 	private string cabbageKey = "aspdsaldaslk";
 	private string hydrantKey = "zcxlk";
-	private string streelightKey = "sa231op";
+	private string streetlightKey = "sa231op";
 	private string cowsKey = "Ccklsadka";
 	private string mailboxesKey = "Maskdas";
 	private string coinsKey = "aslkdwqoeqlk";
@@ -601,8 +601,7 @@ public class Controller : UnityEngine.MonoBehaviour
 			key = level5Key;
 		}
 
-		bool isUnlocked = UnityEngine.PlayerPrefs.HasKey(key);
-		return isUnlocked;
+		return UnityEngine.PlayerPrefs.HasKey(key);
 	}
 	
 	public int GetScore()
@@ -1437,12 +1436,12 @@ public class Controller : UnityEngine.MonoBehaviour
 		
 		SaveValue(totalKillsKey, kills);
 
-		IncrementAndroidAchievmentCount("PLAY_GAMES_ACHIEVEMENT_KILLS_1", addedKills);
-		IncrementAndroidAchievmentCount("PLAY_GAMES_ACHIEVEMENT_KILLS_2", addedKills);
+		IncrementAndroidAchievementCount("PLAY_GAMES_ACHIEVEMENT_KILLS_1", addedKills);
+		IncrementAndroidAchievementCount("PLAY_GAMES_ACHIEVEMENT_KILLS_2", addedKills);
 
 	}
 
-	private void IncrementAndroidAchievmentCount(string key, int kills)
+	private void IncrementAndroidAchievementCount(string key, int kills)
 	{
 		if(UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android && !isAmazon)
 		{
@@ -1635,9 +1634,7 @@ public class Controller : UnityEngine.MonoBehaviour
 
 		int oldTime = GetValue(lastTimeKey);
 
-		int diff = nowtime - oldTime;
-
-		return diff;
+		return nowtime - oldTime;
 	}
 	
 	private void ScheduleLocalNotification()
