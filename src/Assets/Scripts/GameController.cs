@@ -149,8 +149,6 @@ public class GameController : MonoBehaviour
 			Controller.SharedController().source.enabled = false;
 			Controller.SharedController().listener.enabled = false;
 			
-			int energyCount = Controller.SharedController().GetEnergyCount();
-
 			int missionNumber = Controller.SharedController().missionNumber;
 			string massMissionType = string.Empty;
 			
